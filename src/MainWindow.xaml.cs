@@ -185,7 +185,7 @@ namespace MainWebInstallerPack
                 // below.
                 if (isComputertDomainPart())
                 {
-                    IsDomainUserLocalAdmin((string)management["Domain"], (string)management["UserName"]);
+                    isadmin = IsDomainUserLocalAdmin((string)management["Domain"], (string)management["UserName"]);
                     return isadmin;
                 }
 
