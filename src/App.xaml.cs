@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Threading;
 
 namespace MainWebInstallerPack
 {
@@ -21,8 +22,9 @@ namespace MainWebInstallerPack
             window = new MainWindow();
             window.Show();
 
+            // Loaded is raised through this dispatcher, so the wait lets it run queued work.
             while (!this.window.IsLoaded)
-                Thread.Sleep(10);
+                this.Dispatcher.Invoke(() => { }, DispatcherPriority.Background);
 
             if (this.window.IsLoaded)
             {

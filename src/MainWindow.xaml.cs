@@ -346,7 +346,7 @@ namespace MainWebInstallerPack
 
                     // 2. Buscar el grupo Administrators local
                     GroupPrincipal localAdminGroup = GroupPrincipal.FindByIdentity(
-                        machineContext, "Administrators");
+                        machineContext, IdentityType.Sid, new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null).Value);
 
                     if (localAdminGroup == null)
                     {
@@ -647,10 +647,12 @@ namespace MainWebInstallerPack
 
                 // File.Create overwrites any installer left in that folder by an earlier run.
                 byte[] installerContent = MainWebInstallerPack.Properties.Resources.qualitance_v4_0_2.ToArray();
-                FileStream stream = File.Create(qualitanceInstallerDDBBLocation);
-                stream.Write(installerContent, 0, installerContent.Length);
-                stream.Flush();
-                stream.Close();
+                using (FileStream stream = File.Create(qualitanceInstallerDDBBLocation))
+                {
+                    stream.Write(installerContent, 0, installerContent.Length);
+                    stream.Flush();
+                    stream.Close();
+                }
 
                 Dispatcher.Invoke(
                           () =>
@@ -678,9 +680,14 @@ namespace MainWebInstallerPack
                 }
 
             }
-            catch(Exception)
+            catch(Exception exp)
             { 
-                
+                writeLogMessage(string.Format("At Unpack: {0}", exp.Message));
+                Dispatcher.Invoke(
+                          () =>
+                          {
+                              Mouse.OverrideCursor = null;
+                          });
             }
         }
 
