@@ -6,12 +6,6 @@ using System.Windows.Threading;
 
 namespace MainWebInstallerPack
 {
-    using System;
-    using System.Diagnostics;
-    using System.Windows;
-    using System.Data.SqlClient;
-
-
     public class App : Application
     {
         private MainWindow window;

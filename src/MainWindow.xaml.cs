@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Data;
+using System.Data.SqlClient;
 using System.Diagnostics;
 using System.DirectoryServices.AccountManagement;
 using System.IO;
@@ -17,17 +18,6 @@ using System.Windows.Media;
 using Microsoft.Win32;
 namespace MainWebInstallerPack
 {
-    using System;
-    using System.Data.SqlClient;
-    using System.IO;
-    using System.Text;
-    using System.Windows;
-    using System.Windows.Documents;
-    using System.Windows.Input;
-
-
-
-
     public partial class MainWindow : Window
     {
         //*** START -- study installation candidates ***//
