@@ -52,7 +52,7 @@ namespace MainWebInstallerPack
         }
 
         private String qualitanceAccessDDBBLocation = Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDocuments) + @"\Almenia\QCR\AlmeniaDDBBv2.mdb";
-        private String qualitanceInstallerDDBBLocation = Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDocuments) + @"\qualitance v4.0.2.exe";
+        private String qualitanceInstallerLocation = Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDocuments) + @"\qualitance v4.0.2.exe";
         private FlowDocument fd;
 
         public MainWindow()
@@ -128,7 +128,7 @@ namespace MainWebInstallerPack
                     writeFileLogMessage(string.Format("There's SQL server on system (local or remote): {0}", "false"));
                     
                     //**test 2 ***//
-                    if(isComputertDomainPart())
+                    if(isComputerDomainPart())
                     {
                         writeFileLogMessage(string.Format("Most likely, the computer is part of a client-server LAN: {0}", "true"));
                         isDiagnosticSuccesfull = false;
@@ -173,7 +173,7 @@ namespace MainWebInstallerPack
 
                 // Domain-joined machines return from here without running the local-account checks
                 // below.
-                if (isComputertDomainPart())
+                if (isComputerDomainPart())
                 {
                     isadmin = IsDomainUserLocalAdmin((string)management["Domain"], (string)management["UserName"]);
                     return isadmin;
@@ -380,7 +380,7 @@ namespace MainWebInstallerPack
             return exists;
         }
 
-        private bool isComputertDomainPart()
+        private bool isComputerDomainPart()
         {
             bool exists = false;
 
@@ -433,8 +433,7 @@ namespace MainWebInstallerPack
 
         private bool serverStatus()
         {
-            // This local hides the isRunning property, which is not changed here.
-            bool isRunning = false;
+            bool isServiceRunning = false;
 
             try
             {
@@ -445,7 +444,7 @@ namespace MainWebInstallerPack
                     if (srvController.DisplayName == "SQL Server (SQLEXPRESS)")
                     {
                         if (srvController.Status == ServiceControllerStatus.Running)
-                            isRunning = true;
+                            isServiceRunning = true;
 
                         break;
                     }
@@ -458,7 +457,7 @@ namespace MainWebInstallerPack
                 writeFileLogMessage(string.Format("At Server status: {0}", exp.StackTrace));
             }
 
-            return isRunning;
+            return isServiceRunning;
         }
 #endregion
         public void IsInstallationCandidate()
@@ -637,7 +636,7 @@ namespace MainWebInstallerPack
 
                 // File.Create overwrites any installer left in that folder by an earlier run.
                 byte[] installerContent = MainWebInstallerPack.Properties.Resources.qualitance_v4_0_2.ToArray();
-                using (FileStream stream = File.Create(qualitanceInstallerDDBBLocation))
+                using (FileStream stream = File.Create(qualitanceInstallerLocation))
                 {
                     stream.Write(installerContent, 0, installerContent.Length);
                     stream.Flush();
@@ -654,7 +653,7 @@ namespace MainWebInstallerPack
                 // after this method returns.
                 using (Process runInstaller = new Process())
                 {
-                    runInstaller.StartInfo.FileName = qualitanceInstallerDDBBLocation;
+                    runInstaller.StartInfo.FileName = qualitanceInstallerLocation;
                     runInstaller.Start();
                     // This is set only after Start succeeds, and App shuts down only when it is
                     // true. Any exception leaves it false.
