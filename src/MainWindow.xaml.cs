@@ -196,7 +196,7 @@ namespace MainWebInstallerPack
                         string[] userNameParts = currentUserName.Split('\\');
                         string azureUserName = userNameParts[0] + "\\" + userNameParts[1];
 
-                        writeFileLogMessage(string.Format("UserName: {0}, Azure user ", (object)azureUserName));
+                        writeFileLogMessage(string.Format("UserName: {0}, Azure user ", azureUserName));
 
                         try
                         {
