@@ -639,8 +639,6 @@ namespace MainWebInstallerPack
                 using (FileStream stream = File.Create(qualitanceInstallerLocation))
                 {
                     stream.Write(installerContent, 0, installerContent.Length);
-                    stream.Flush();
-                    stream.Close();
                 }
 
                 Dispatcher.Invoke(
